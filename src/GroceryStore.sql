@@ -28,3 +28,68 @@ CREATE TABLE VariantValue (
     VariantId INT,
     VarValue VARCHAR(100)
 );
+CREATE TABLE AdminProfile (
+    AdminId INT IDENTITY(1,1) PRIMARY KEY,
+    LoginId VARCHAR(100),
+    Password VARCHAR(100)
+);
+CREATE TABLE ContactUs (
+    ContactId INT IDENTITY(1,1) PRIMARY KEY,
+    Name VARCHAR(100),
+    Email VARCHAR(100),
+    PhoneNo VARCHAR(20),
+    Feedback VARCHAR(2000),
+    ContactDate DATETIME
+);
+CREATE TABLE InviteFriend (
+    InviteId INT IDENTITY(1,1) PRIMARY KEY,
+    Name VARCHAR(100),
+    Email VARCHAR(100),
+    FriendName VARCHAR(100),
+    FriendEmail VARCHAR(100),
+    PersonalMsg VARCHAR(2000),
+    InviteDate DATETIME
+);
+CREATE TABLE Coupon (
+    CouponId INT IDENTITY(1,1) PRIMARY KEY,
+    AdminId INT,
+    CouponCode VARCHAR(50),
+    CouponDesc VARCHAR(500),
+    Amount INT,
+    UserCount INT,
+    IsCombined BIT,
+    StartDate DATETIME,
+    ExpiryDate DATETIME,
+    IsActive BIT
+);
+CREATE TABLE SubscriptionPlan (
+    PlanId INT IDENTITY(1,1) PRIMARY KEY,
+    PlanName VARCHAR(100),
+    Amount FLOAT,
+    Commission FLOAT,
+    ValidTill DATETIME,
+    IsActive BIT,
+    AdminId INT
+);
+CREATE TABLE VendorSubscription (
+    SubscriptionId INT IDENTITY(1,1) PRIMARY KEY,
+    VendorId INT,
+    PlanId INT,
+    SubscriptionDate DATETIME
+);
+CREATE TABLE BasketOffer (
+    BasketId INT IDENTITY(1,1) PRIMARY KEY,
+    VendorId INT,
+    BasketName VARCHAR(100),
+    TotalPrice FLOAT,
+    BasketDiscount FLOAT,
+    BasketAmount FLOAT
+);
+CREATE TABLE BasketOfferItem (
+    ItemId INT IDENTITY(1,1) PRIMARY KEY,
+    BasketId INT,
+    ProductId INT,
+    SellingPrice FLOAT,
+    Quantity INT,
+    UnitPrice FLOAT
+);

@@ -1,4 +1,3 @@
-using System.Data.SqlClient;
 using GroceryStorebll;
 using Xunit;
 
@@ -37,10 +36,8 @@ namespace GroceryStore.Tests
         [Fact]
         public void VariantValuesOfOneVariantAreLoaded()
         {
-            var conn = StandIn.Connect();
-            conn.Open();
-            new SqlCommand("INSERT INTO VariantValue (VariantId, VarValue) VALUES (41, '500 g'); INSERT INTO VariantValue (VariantId, VarValue) VALUES (41, '1 kg'); INSERT INTO VariantValue (VariantId, VarValue) VALUES (42, '1 l')", conn).ExecuteNonQuery();
-            var prs = manageCategorybll.loadvariantvaluebal(41, conn);
+            StandIn.Owner("INSERT INTO VariantValue (VariantId, VarValue) VALUES (41, '500 g'); INSERT INTO VariantValue (VariantId, VarValue) VALUES (41, '1 kg'); INSERT INTO VariantValue (VariantId, VarValue) VALUES (42, '1 l')");
+            var prs = manageCategorybll.loadvariantvaluebal(41, StandIn.Connect());
             Assert.Equal(2, prs.retVal);
             Assert.Equal("1 kg", prs.ds.Tables[0].Rows[1]["VarValue"]);
         }

@@ -16,6 +16,14 @@ namespace GroceryStore.Tests
             return new SqlConnection(connectionString.Value);
         }
 
+        /// <summary>Runs SQL as the site's owner would, outside the library; returns the first cell.</summary>
+        public static object Owner(string sql)
+        {
+            using var conn = Connect();
+            conn.Open();
+            return new SqlCommand(sql, conn).ExecuteScalar();
+        }
+
         /// <summary>The first cell of a query's first table, such as a new id.</summary>
         public static int Id(Utility.ProcStatus prs)
         {

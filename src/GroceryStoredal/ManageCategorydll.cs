@@ -81,6 +81,16 @@ namespace GroceryStoredal
             return SqlRunner.Execute(conn, "DELETE FROM ChildProductCategory WHERE CatId = @p0 AND SubCatId = @p1 AND ChildCatId = @p2", catId, SubCatId, SubSubCatId);
         }
 
+        public static ProcStatus UpdatePlandal(int PId, string planName, string Pcommission, string validTill, string PlanAmount, string IsActive, SqlConnection conn)
+        {
+            return SqlRunner.Execute(conn, "UPDATE SubscriptionPlan SET PlanName = @p1, Commission = @p2, ValidTill = @p3, Amount = @p4, IsActive = @p5 WHERE PlanId = @p0", PId, planName, Pcommission, validTill, PlanAmount, IsActive);
+        }
+
+        public static ProcStatus DeletePlandll(int PlanId, SqlConnection conn)
+        {
+            return SqlRunner.Execute(conn, "DELETE FROM SubscriptionPlan WHERE PlanId = @p0", PlanId);
+        }
+
         public static ProcStatus loadVariantValueDal(int vatId, SqlConnection conn)
         {
             return SqlRunner.Query(conn, "SELECT * FROM VariantValue WHERE VariantId = @p0", vatId);

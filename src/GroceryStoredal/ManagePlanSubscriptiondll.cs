@@ -1,0 +1,68 @@
+using System.Data.SqlClient;
+using Utility;
+
+namespace GroceryStoredal
+{
+    /// <summary>
+    /// Plans, vendors' subscriptions and basket offers.
+    /// </summary>
+    public static class ManagePlanSubscriptiondll
+    {
+        /// <summary>
+        /// Creates an active plan and returns its id in ds.
+        /// </summary>
+        public static ProcStatus CreatePlandal(string plname, string amount, string percentage, int adminId, SqlConnection conn)
+        {
+            return SqlRunner.Query(conn, "INSERT INTO SubscriptionPlan (PlanName, Amount, Commission, IsActive, AdminId) VALUES (@p0, @p1, @p2, 1, @p3); SELECT SCOPE_IDENTITY()", plname, amount, percentage, adminId);
+        }
+
+        /// <summary>
+        /// The vendor's subscription with its plan, while that plan is active and its ValidTill
+        /// has not passed.
+        /// </summary>
+        public static ProcStatus verifyVendorSubscriptiondal(int vendorId, SqlConnection conn)
+        {
+            return SqlRunner.Query(conn, "SELECT s.*, p.PlanName, p.Amount, p.Commission, p.ValidTill FROM VendorSubscription s JOIN SubscriptionPlan p ON p.PlanId = s.PlanId WHERE s.VendorId = @p0 AND p.IsActive = 1 AND COALESCE(p.ValidTill, GETDATE()) >= GETDATE()", vendorId);
+        }
+
+        public static ProcStatus ApplySubscriptiondal(int vendorId, int PlanId, SqlConnection conn)
+        {
+            return SqlRunner.Execute(conn, "INSERT INTO VendorSubscription (VendorId, PlanId, SubscriptionDate) VALUES (@p0, @p1, GETDATE())", vendorId, PlanId);
+        }
+
+        /// <summary>
+        /// Stores the basket, then one item per entry of the parallel lists; returns the new
+        /// basket's id in ds, or the first failure.
+        /// </summary>
+        public static ProcStatus CreateBasketOfferDal(int VendorId, string BasketName, string AllProductId, string AllSellingPrice, string AllProQuantity, string AllUnitPrice, float totalPrice, float basketdiscount, float basketamount, SqlConnection conn)
+        {
+            ProcStatus prs = SqlRunner.Query(conn, "INSERT INTO BasketOffer (VendorId, BasketName, TotalPrice, BasketDiscount, BasketAmount) VALUES (@p0, @p1, @p2, @p3, @p4); SELECT SCOPE_IDENTITY()",
+                VendorId, BasketName, totalPrice, basketdiscount, basketamount);
+            if (prs.retVal < 1)
+                return prs;
+            int basketId = System.Convert.ToInt32(prs.ds.Tables[0].Rows[0][0]);
+            string[] productIds = AllProductId.Split(','), prices = AllSellingPrice.Split(','), quantities = AllProQuantity.Split(','), unitPrices = AllUnitPrice.Split(',');
+            for (int i = 0; i < productIds.Length; i++)
+            {
+                ProcStatus item = SqlRunner.Execute(conn, "INSERT INTO BasketOfferItem (BasketId, ProductId, SellingPrice, Quantity, UnitPrice) VALUES (@p0, @p1, @p2, @p3, @p4)",
+                    basketId, productIds[i], prices[i], quantities[i], unitPrices[i]);
+                if (item.retVal < 0)
+                    return item;
+            }
+            return prs;
+        }
+
+        /// <summary>
+        /// The basket is the first table and its items the second.
+        /// </summary>
+        public static ProcStatus RetrieveBasketOfferDal(int BasketId, SqlConnection conn)
+        {
+            return SqlRunner.Query(conn, "SELECT * FROM BasketOffer WHERE BasketId = @p0; SELECT * FROM BasketOfferItem WHERE BasketId = @p0", BasketId);
+        }
+
+        public static ProcStatus UpdateVendorPlanDal(int vendorId, int PlanId, SqlConnection conn)
+        {
+            return SqlRunner.Execute(conn, "UPDATE VendorSubscription SET PlanId = @p1 WHERE VendorId = @p0", vendorId, PlanId);
+        }
+    }
+}
