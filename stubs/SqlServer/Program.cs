@@ -1,7 +1,7 @@
 // SQL Server's stand-in for development and tests, not SQL Server: a small TDS 7.4 server on
 // 127.0.0.1 that speaks just enough of the protocol for System.Data.SqlClient and runs each
-// statement on SQLite through Microsoft.Data.Sqlite.
-// Usage: SqlServer PORT [SCRIPT.sql ...]   (the scripts are run once at start, e.g. the schema)
+// command on SQLite through Microsoft.Data.Sqlite.
+// Usage: SqlServer PORT [SCRIPT.sql ...]   (the scripts, e.g. the schema, run once at start)
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -24,8 +24,7 @@ namespace SqlServer
 
         public static void Main(string[] args)
         {
-            int port = Start(int.Parse(args[0]), args[1..]);
-            Console.WriteLine("SQL Server stand-in listening on 127.0.0.1," + port);
+            Console.WriteLine("SQL Server stand-in listening on 127.0.0.1," + Start(int.Parse(args[0]), args[1..]));
             Thread.Sleep(Timeout.Infinite);
         }
 
@@ -35,10 +34,7 @@ namespace SqlServer
             database = Path.Combine(Path.GetTempPath(), "sqlserver-stand-in-" + Guid.NewGuid() + ".db");
             using (SqliteConnection db = Open())
                 foreach (string script in scripts)
-                {
-                    string sql = Regex.Replace(File.ReadAllText(script), @"INT\s+IDENTITY\s*\(\s*1\s*,\s*1\s*\)", "INTEGER", RegexOptions.IgnoreCase);
-                    new SqliteCommand(sql, db).ExecuteNonQuery();
-                }
+                    new SqliteCommand(Regex.Replace(File.ReadAllText(script), @"INT\s+IDENTITY\s*\(1,\s*1\)", "INTEGER", RegexOptions.IgnoreCase), db).ExecuteNonQuery();
             TcpListener listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
             new Thread(() => { while (true) { TcpClient client = listener.AcceptTcpClient(); new Thread(() => Serve(client)) { IsBackground = true }.Start(); } }) { IsBackground = true }.Start();
@@ -56,66 +52,48 @@ namespace SqlServer
 
         static void Serve(TcpClient client)
         {
-            using (client)
-            using (SqliteConnection db = Open())
+            using SqliteConnection db = Open();
+            using NetworkStream net = client.GetStream();
+            byte[] header = new byte[8];
+            try
             {
-                NetworkStream net = client.GetStream();
-                try
+                while (true)
                 {
-                    while (true)
+                    MemoryStream body = new MemoryStream();
+                    do
                     {
-                        byte type;
-                        BinaryReader req = new BinaryReader(new MemoryStream(ReadRequest(net, out type)), Encoding.Unicode);
-                        MemoryStream reply = new MemoryStream();
-                        BinaryWriter w = new BinaryWriter(reply, Encoding.Unicode);
-                        if (type == 0x12)
-                            w.Write(new byte[] { 0, 0, 11, 0, 6, 1, 0, 17, 0, 1, 0xFF, 16, 0, 0, 0, 0, 0, 2 });
-                        else if (type == 0x10)
-                            Login(w);
-                        else if (type == 0x01 || type == 0x03)
-                            Run(db, req, type, w);
-                        Send(net, reply.ToArray());
+                        net.ReadExactly(header);
+                        byte[] part = new byte[(header[2] << 8 | header[3]) - 8];
+                        net.ReadExactly(part);
+                        body.Write(part);
+                    } while ((header[1] & 1) == 0);
+                    body.Position = 0;
+                    MemoryStream reply = new MemoryStream();
+                    BinaryWriter w = new BinaryWriter(reply);
+                    if (header[0] == 0x12)
+                        w.Write(new byte[] { 0, 0, 11, 0, 6, 1, 0, 17, 0, 1, 0xFF, 16, 0, 0, 0, 0, 0, 2 });
+                    else if (header[0] == 0x10)
+                        Login(w);
+                    else
+                        Run(db, new BinaryReader(body), header[0], w);
+                    byte[] data = reply.ToArray();
+                    for (int offset = 0, n; offset < data.Length; offset += n)
+                    {
+                        n = Math.Min(4088, data.Length - offset);
+                        net.Write(new byte[] { 4, (byte)(offset + n == data.Length ? 1 : 0), (byte)((n + 8) >> 8), (byte)(n + 8), 0, 0, 1, 0 });
+                        net.Write(data, offset, n);
                     }
                 }
-                catch (EndOfStreamException) { }
-                catch (IOException) { }
             }
-        }
-
-        static byte[] ReadRequest(NetworkStream net, out byte type)
-        {
-            MemoryStream body = new MemoryStream();
-            byte[] header = new byte[8];
-            do
-            {
-                net.ReadExactly(header);
-                byte[] part = new byte[(header[2] << 8 | header[3]) - 8];
-                net.ReadExactly(part);
-                body.Write(part);
-            } while ((header[1] & 1) == 0);
-            type = header[0];
-            return body.ToArray();
-        }
-
-        static void Send(NetworkStream net, byte[] data)
-        {
-            int offset = 0;
-            do
-            {
-                int n = Math.Min(4088, data.Length - offset);
-                bool last = offset + n == data.Length;
-                net.Write(new byte[] { 4, (byte)(last ? 1 : 0), (byte)((n + 8) >> 8), (byte)(n + 8), 0, 0, 1, 0 });
-                net.Write(data, offset, n);
-                offset += n;
-            } while (offset < data.Length);
+            catch (IOException) { }
         }
 
         static void Login(BinaryWriter w)
         {
-            w.Write((byte)0xE3); w.Write((ushort)8); w.Write((byte)7); w.Write((byte)5); w.Write(Collation); w.Write((byte)0);
+            w.Write(new byte[] { 0xE3, 8, 0, 7, 5 }); w.Write(Collation); w.Write((byte)0);
             byte[] name = Encoding.Unicode.GetBytes("stand-in");
-            w.Write((byte)0xAD); w.Write((ushort)(10 + name.Length)); w.Write((byte)1);
-            w.Write(new byte[] { 0x74, 0, 0, 4 }); w.Write((byte)(name.Length / 2)); w.Write(name); w.Write(new byte[] { 1, 0, 0, 0 });
+            w.Write((byte)0xAD); w.Write((ushort)(10 + name.Length));
+            w.Write(new byte[] { 1, 0x74, 0, 0, 4, (byte)(name.Length / 2) }); w.Write(name); w.Write(new byte[] { 1, 0, 0, 0 });
             Done(w, 0, 0, 0);
         }
 
@@ -124,49 +102,43 @@ namespace SqlServer
             w.Write((byte)0xFD); w.Write((ushort)status); w.Write((ushort)curcmd); w.Write(count);
         }
 
+        /// <summary>
+        /// A SQL batch (0x01) is text; an RPC (0x03) is sp_executesql: the statement, its
+        /// declaration, then the values. Each result set is sent, then a DONE with the rows changed.
+        /// </summary>
         static void Run(SqliteConnection db, BinaryReader req, byte type, BinaryWriter w)
         {
             req.BaseStream.Position = req.ReadInt32();
-            string sql;
-            List<(string, object)> values = new List<(string, object)>();
+            SqliteCommand cmd = new SqliteCommand("", db);
             if (type == 0x01)
-                sql = Encoding.Unicode.GetString(req.ReadBytes((int)(req.BaseStream.Length - req.BaseStream.Position)));
+                cmd.CommandText = Encoding.Unicode.GetString(req.ReadBytes((int)(req.BaseStream.Length - req.BaseStream.Position)));
             else
             {
                 req.ReadBytes(6);
-                sql = (string)ReadParameter(req, out _);
+                cmd.CommandText = (string)ReadParameter(req, out _);
                 ReadParameter(req, out _);
                 while (req.BaseStream.Position < req.BaseStream.Length)
                 {
                     object value = ReadParameter(req, out string name);
-                    values.Add((name, value));
+                    cmd.Parameters.AddWithValue(name, value);
                 }
             }
-            List<string> statements = Split(sql);
-            for (int i = 0; i < statements.Count; i++)
+            try
             {
-                int more = i < statements.Count - 1 ? 1 : 0;
-                try
-                {
-                    SqliteCommand cmd = new SqliteCommand(statements[i], db);
-                    foreach ((string name, object value) in values)
-                        cmd.Parameters.AddWithValue(name, value);
-                    int before = raw.sqlite3_total_changes(db.Handle);
-                    using SqliteDataReader r = cmd.ExecuteReader();
-                    if (r.FieldCount == 0)
-                        Done(w, 0x10 | more, 0, raw.sqlite3_total_changes(db.Handle) - before);
-                    else
-                        Rows(r, w, more);
-                }
-                catch (Exception ex)
-                {
-                    byte[] msg = Encoding.Unicode.GetBytes(ex.Message);
-                    w.Write((byte)0xAA); w.Write((ushort)(14 + msg.Length));
-                    w.Write(50000); w.Write((byte)1); w.Write((byte)16);
-                    w.Write((ushort)(msg.Length / 2)); w.Write(msg); w.Write((byte)0); w.Write((byte)0); w.Write(1);
-                    Done(w, 2, 0, 0);
-                    return;
-                }
+                int before = raw.sqlite3_total_changes(db.Handle);
+                using (SqliteDataReader r = cmd.ExecuteReader())
+                    do
+                        if (r.FieldCount > 0)
+                            Rows(r, w);
+                    while (r.NextResult());
+                Done(w, 0x10, 0, raw.sqlite3_total_changes(db.Handle) - before);
+            }
+            catch (Exception ex)
+            {
+                byte[] msg = Encoding.Unicode.GetBytes(ex.Message);
+                w.Write((byte)0xAA); w.Write((ushort)(14 + msg.Length)); w.Write(50000); w.Write(new byte[] { 1, 16 });
+                w.Write((ushort)(msg.Length / 2)); w.Write(msg); w.Write(new byte[] { 0, 0, 1, 0, 0, 0 });
+                Done(w, 2, 0, 0);
             }
         }
 
@@ -205,50 +177,35 @@ namespace SqlServer
             }
         }
 
-        /// <summary>Splits a batch at the semicolons that stand outside quotes.</summary>
-        static List<string> Split(string sql)
+        /// <summary>Column types come from the declared type, or from the first row's values.</summary>
+        static void Rows(SqliteDataReader r, BinaryWriter w)
         {
-            List<string> statements = new List<string>();
-            bool quoted = false;
-            int start = 0;
-            for (int i = 0; i <= sql.Length; i++)
-            {
-                if (i < sql.Length && sql[i] == '\'')
-                    quoted = !quoted;
-                if (i == sql.Length || (sql[i] == ';' && !quoted))
-                {
-                    if (sql[start..i].Trim().Length > 0)
-                        statements.Add(sql[start..i]);
-                    start = i + 1;
-                }
-            }
-            return statements;
-        }
-
-        static void Rows(SqliteDataReader r, BinaryWriter w, int more)
-        {
-            string[] types = null;
+            byte[] types = null;
             List<object[]> rows = new List<object[]>();
-            while (r.Read())
+            while (true)
             {
-                types ??= Types(r);
+                bool more = r.Read();
+                if (types == null)
+                {
+                    types = new byte[r.FieldCount];
+                    for (int i = 0; i < types.Length; i++)
+                    {
+                        string t = r.GetDataTypeName(i).ToUpperInvariant();
+                        types[i] = t.StartsWith("INT") ? (byte)0x26 : t == "BIT" ? (byte)0x68 : t is "FLOAT" or "REAL" or "DECIMAL" ? (byte)0x6D : t == "DATETIME" ? (byte)0x6F : (byte)0xE7;
+                    }
+                }
+                if (!more)
+                    break;
                 object[] row = new object[r.FieldCount];
                 r.GetValues(row);
                 rows.Add(row);
             }
-            types ??= Types(r);
-            w.Write((byte)0x81); w.Write((ushort)r.FieldCount);
-            for (int i = 0; i < r.FieldCount; i++)
+            w.Write((byte)0x81); w.Write((ushort)types.Length);
+            for (int i = 0; i < types.Length; i++)
             {
-                w.Write(0); w.Write((ushort)1);
-                switch (types[i])
-                {
-                    case "INT": w.Write(new byte[] { 0x26, 4 }); break;
-                    case "BIT": w.Write(new byte[] { 0x68, 1 }); break;
-                    case "FLOAT": w.Write(new byte[] { 0x6D, 8 }); break;
-                    case "DATETIME": w.Write(new byte[] { 0x6F, 8 }); break;
-                    default: w.Write((byte)0xE7); w.Write((ushort)8000); w.Write(Collation); break;
-                }
+                w.Write(0); w.Write((ushort)1); w.Write(types[i]);
+                if (types[i] == 0xE7) { w.Write((ushort)8000); w.Write(Collation); }
+                else w.Write((byte)(types[i] == 0x26 ? 4 : types[i] == 0x68 ? 1 : 8));
                 string name = r.GetName(i);
                 w.Write((byte)name.Length); w.Write(Encoding.Unicode.GetBytes(name));
             }
@@ -258,39 +215,34 @@ namespace SqlServer
                 for (int i = 0; i < row.Length; i++)
                     Value(w, types[i], row[i]);
             }
-            Done(w, 0x10 | more, 0xC1, rows.Count);
+            Done(w, 0x11, 0xC1, rows.Count);
         }
 
-        static string[] Types(SqliteDataReader r)
+        static void Value(BinaryWriter w, byte type, object value)
         {
-            string[] types = new string[r.FieldCount];
-            for (int i = 0; i < types.Length; i++)
+            if (value is DBNull)
+                w.Write(type == 0xE7 ? new byte[] { 0xFF, 0xFF } : new byte[] { 0 });
+            else if (type == 0x26)
             {
-                string t = r.GetDataTypeName(i).ToUpperInvariant();
-                types[i] = t.StartsWith("INT") ? "INT" : t == "BIT" ? "BIT" : t is "FLOAT" or "REAL" || t.StartsWith("DECIMAL") ? "FLOAT" : t == "DATETIME" ? "DATETIME" : "NVARCHAR";
+                w.Write((byte)4); w.Write(Convert.ToInt32(value));
             }
-            return types;
-        }
-
-        static void Value(BinaryWriter w, string type, object value)
-        {
-            bool isNull = value is DBNull;
-            switch (type)
+            else if (type == 0x68)
             {
-                case "INT": w.Write((byte)(isNull ? 0 : 4)); if (!isNull) w.Write(Convert.ToInt32(value)); break;
-                case "BIT": w.Write((byte)(isNull ? 0 : 1)); if (!isNull) w.Write((byte)(Convert.ToInt64(value) != 0 ? 1 : 0)); break;
-                case "FLOAT": w.Write((byte)(isNull ? 0 : 8)); if (!isNull) w.Write(Convert.ToDouble(value, CultureInfo.InvariantCulture)); break;
-                case "DATETIME":
-                    w.Write((byte)(isNull ? 0 : 8));
-                    if (isNull) break;
-                    DateTime d = DateTime.Parse(value.ToString(), CultureInfo.InvariantCulture);
-                    w.Write((d.Date - Epoch).Days); w.Write((uint)Math.Round(d.TimeOfDay.TotalMilliseconds * 0.3));
-                    break;
-                default:
-                    if (isNull) { w.Write((ushort)0xFFFF); break; }
-                    byte[] text = Encoding.Unicode.GetBytes(Convert.ToString(value, CultureInfo.InvariantCulture));
-                    w.Write((ushort)text.Length); w.Write(text);
-                    break;
+                w.Write((byte)1); w.Write(Convert.ToInt64(value) != 0);
+            }
+            else if (type == 0x6D)
+            {
+                w.Write((byte)8); w.Write(Convert.ToDouble(value, CultureInfo.InvariantCulture));
+            }
+            else if (type == 0x6F)
+            {
+                DateTime d = DateTime.Parse((string)value, CultureInfo.InvariantCulture);
+                w.Write((byte)8); w.Write((d.Date - Epoch).Days); w.Write((uint)Math.Round(d.TimeOfDay.TotalMilliseconds * 0.3));
+            }
+            else
+            {
+                byte[] text = Encoding.Unicode.GetBytes(Convert.ToString(value, CultureInfo.InvariantCulture));
+                w.Write((ushort)text.Length); w.Write(text);
             }
         }
     }
