@@ -38,18 +38,8 @@ namespace GroceryStoredal
         {
             ProcStatus prs = SqlRunner.Query(conn, "INSERT INTO BasketOffer (VendorId, BasketName, TotalPrice, BasketDiscount, BasketAmount) VALUES (@p0, @p1, @p2, @p3, @p4); SELECT SCOPE_IDENTITY()",
                 VendorId, BasketName, totalPrice, basketdiscount, basketamount);
-            if (prs.retVal < 1)
-                return prs;
-            int basketId = System.Convert.ToInt32(prs.ds.Tables[0].Rows[0][0]);
-            string[] productIds = AllProductId.Split(','), prices = AllSellingPrice.Split(','), quantities = AllProQuantity.Split(','), unitPrices = AllUnitPrice.Split(',');
-            for (int i = 0; i < productIds.Length; i++)
-            {
-                ProcStatus item = SqlRunner.Execute(conn, "INSERT INTO BasketOfferItem (BasketId, ProductId, SellingPrice, Quantity, UnitPrice) VALUES (@p0, @p1, @p2, @p3, @p4)",
-                    basketId, productIds[i], prices[i], quantities[i], unitPrices[i]);
-                if (item.retVal < 0)
-                    return item;
-            }
-            return prs;
+            return SqlRunner.AddLines(conn, prs, "INSERT INTO BasketOfferItem (BasketId, ProductId, SellingPrice, Quantity, UnitPrice) VALUES (@p0, @p1, @p2, @p3, @p4)",
+                AllProductId, AllSellingPrice, AllProQuantity, AllUnitPrice);
         }
 
         /// <summary>

@@ -21,6 +21,28 @@ namespace GroceryStoredal
             return Run(conn, sql, values, false);
         }
 
+        /// <summary>
+        /// After an insert whose query returned the new id, adds one row per entry of the
+        /// comma-separated lists: the id as @p0, entry N of each list as @p1, @p2, ...
+        /// </summary>
+        internal static ProcStatus AddLines(SqlConnection conn, ProcStatus parent, string sql, params string[] lists)
+        {
+            if (parent.retVal < 1)
+                return parent;
+            string[][] entries = Array.ConvertAll(lists, list => list.Split(','));
+            for (int i = 0; i < entries[0].Length; i++)
+            {
+                object[] values = new object[entries.Length + 1];
+                values[0] = Convert.ToInt32(parent.ds.Tables[0].Rows[0][0]);
+                for (int j = 0; j < entries.Length; j++)
+                    values[j + 1] = entries[j][i];
+                ProcStatus line = Execute(conn, sql, values);
+                if (line.retVal < 0)
+                    return line;
+            }
+            return parent;
+        }
+
         private static ProcStatus Run(SqlConnection conn, string sql, object[] values, bool query)
         {
             ProcStatus prs = new ProcStatus();
