@@ -4,9 +4,6 @@ using Utility;
 
 namespace GroceryStoredal
 {
-    /// <summary>
-    /// Admin login, contact and invite messages, and coupons.
-    /// </summary>
     public static class AdminProfiledll
     {
         public static ProcStatus VerifyadminProfiledal(string loginId, string strpassword, SqlConnection conn)

@@ -5,9 +5,6 @@ namespace GroceryStoredal
 {
     public static class ManagePasswordDll
     {
-        /// <summary>
-        /// The customer's email, name and password, for the page to mail.
-        /// </summary>
         public static ProcStatus RecoverUserPasswordDll(string email, SqlConnection conn)
         {
             return SqlRunner.Query(conn, "SELECT Email, FirstName, LastName, Password FROM Customer WHERE Email = @p0", email);

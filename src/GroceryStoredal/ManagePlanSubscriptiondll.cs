@@ -3,9 +3,6 @@ using Utility;
 
 namespace GroceryStoredal
 {
-    /// <summary>
-    /// Plans, vendors' subscriptions and basket offers.
-    /// </summary>
     public static class ManagePlanSubscriptiondll
     {
         /// <summary>
@@ -17,8 +14,7 @@ namespace GroceryStoredal
         }
 
         /// <summary>
-        /// The vendor's subscription with its plan, while that plan is active and its ValidTill
-        /// has not passed.
+        /// A plan without a ValidTill does not expire.
         /// </summary>
         public static ProcStatus verifyVendorSubscriptiondal(int vendorId, SqlConnection conn)
         {
@@ -42,9 +38,6 @@ namespace GroceryStoredal
                 AllProductId, AllSellingPrice, AllProQuantity, AllUnitPrice);
         }
 
-        /// <summary>
-        /// The basket is the first table and its items the second.
-        /// </summary>
         public static ProcStatus RetrieveBasketOfferDal(int BasketId, SqlConnection conn)
         {
             return SqlRunner.Query(conn, "SELECT * FROM BasketOffer WHERE BasketId = @p0; SELECT * FROM BasketOfferItem WHERE BasketId = @p0", BasketId);

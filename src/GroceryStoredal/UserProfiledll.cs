@@ -3,9 +3,6 @@ using Utility;
 
 namespace GroceryStoredal
 {
-    /// <summary>
-    /// Customers: sign-up, login, profile, addresses and password change.
-    /// </summary>
     public static class UserProfiledll
     {
         public static ProcStatus InsertUserProfiledal(string email, string strpassword, string firstname, string lastname, string mobile, string City, string Pincode, string activationcode, SqlConnection conn)
@@ -25,9 +22,6 @@ namespace GroceryStoredal
                 UserId, firstname, lastname, email, MobileNo, alterMobileNo, AddressType, addFirst, addsecond, addthird, city, State, Zip, Country).retVal;
         }
 
-        /// <summary>
-        /// The customer is the first table and the customer's addresses the second.
-        /// </summary>
         public static ProcStatus RetreiveCustomerProfiledal(int userId, SqlConnection conn)
         {
             return SqlRunner.Query(conn, "SELECT * FROM Customer WHERE CustomerId = @p0; SELECT * FROM CustomerAddress WHERE CustomerId = @p0", userId);

@@ -3,9 +3,6 @@ using Utility;
 
 namespace GroceryStoredal
 {
-    /// <summary>
-    /// Vendors: sign-up, activation, login and profile. A vendor may log in once activated.
-    /// </summary>
     public static class VendorProfiledll
     {
         public static ProcStatus InsertVendorProfiledal(string email, string strpassword, string firstname, string lastname, string mobile, string City, string State, string BusinessType, string activationcode, SqlConnection conn)

@@ -3,9 +3,6 @@ using Utility;
 
 namespace GroceryStoredal
 {
-    /// <summary>
-    /// Orders, coupons and payment transactions.
-    /// </summary>
     public static class manageOrderDal
     {
         /// <summary>
@@ -19,10 +16,6 @@ namespace GroceryStoredal
             return SqlRunner.AddLines(conn, prs, "INSERT INTO OrderLine (OrderId, ProductId, SellingPrice, Quantity) VALUES (@p0, @p1, @p2, @p3)", AllProductId, AllSellingPrice, AllProQuantity);
         }
 
-        /// <summary>
-        /// The coupon's id and amount while it is active, today lies within its dates, and this
-        /// user's orders with it are fewer than its UserCount.
-        /// </summary>
         public static ProcStatus GetCouponAmountdal(string Code, int userid, SqlConnection conn)
         {
             return SqlRunner.Query(conn, "SELECT c.CouponId, c.Amount FROM Coupon c WHERE c.CouponCode = @p0 AND c.IsActive = 1 AND GETDATE() BETWEEN c.StartDate AND c.ExpiryDate AND (SELECT COUNT(*) FROM CustomerOrder o WHERE o.CouponId = c.CouponId AND o.CustomerId = @p1) < c.UserCount", Code, userid);
@@ -39,10 +32,6 @@ namespace GroceryStoredal
                 mer_txn, mmp_txn, amt, bank_name, bank_txn, CardNumber, date, CustId, Name, Email, Mobile, AddressId, transStatus);
         }
 
-        /// <summary>
-        /// The user's newest order takes the status of the user's newest transaction as its payment
-        /// status; returns that order.
-        /// </summary>
         public static ProcStatus FinalOrderDal(int UserId, SqlConnection conn)
         {
             return SqlRunner.Query(conn, "UPDATE CustomerOrder SET PaymentStatus = (SELECT TransStatus FROM PaymentTransaction WHERE TransId = (SELECT MAX(TransId) FROM PaymentTransaction WHERE CustomerId = @p0)) WHERE OrderId = (SELECT MAX(OrderId) FROM CustomerOrder WHERE CustomerId = @p0); "
