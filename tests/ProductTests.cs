@@ -73,5 +73,6 @@ public class ProductTests
     {
         Assert.Equal(2, ManageProductbll.UploadProductExcelbal("products.xlsx", ".xlsx", "Yes", "INSERT INTO Product (ProductName, Brand, MRP, AdminId) VALUES (@p0, @p1, @p2, 77)", "Products", conn));
         Assert.Equal(85.5, StandIn.Owner("SELECT MRP FROM Product WHERE AdminId = 77 AND Brand = 'Tetley'"));
+        Assert.Equal(-1, ManageProductbll.UploadProductExcelbal("products.xlsx", ".xlsx", "Yes", "INSERT INTO Nowhere VALUES (@p0)", "Products", conn));
     }
 }

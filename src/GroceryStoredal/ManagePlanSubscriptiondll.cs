@@ -18,7 +18,7 @@ namespace GroceryStoredal
         /// </summary>
         public static ProcStatus verifyVendorSubscriptiondal(int vendorId, SqlConnection conn)
         {
-            return SqlRunner.Query(conn, "SELECT s.*, p.PlanName, p.Amount, p.Commission, p.ValidTill FROM VendorSubscription s JOIN SubscriptionPlan p ON p.PlanId = s.PlanId WHERE s.VendorId = @p0 AND p.IsActive = 1 AND COALESCE(p.ValidTill, GETDATE()) >= GETDATE()", vendorId);
+            return SqlRunner.Query(conn, "SELECT s.*, p.PlanName, p.Amount, p.Commission, p.ValidTill FROM VendorSubscription s JOIN SubscriptionPlan p ON p.PlanId = s.PlanId WHERE s.VendorId = @p0 AND p.IsActive = 1 AND (p.ValidTill IS NULL OR p.ValidTill >= GETDATE())", vendorId);
         }
 
         public static ProcStatus ApplySubscriptiondal(int vendorId, int PlanId, SqlConnection conn)

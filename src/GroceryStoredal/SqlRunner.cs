@@ -29,11 +29,12 @@ namespace GroceryStoredal
         {
             if (parent.retVal < 1)
                 return parent;
+            int id = Convert.ToInt32(parent.ds.Tables[0].Rows[0][0]);
             string[][] entries = Array.ConvertAll(lists, list => list.Split(','));
             for (int i = 0; i < entries[0].Length; i++)
             {
                 object[] values = new object[entries.Length + 1];
-                values[0] = Convert.ToInt32(parent.ds.Tables[0].Rows[0][0]);
+                values[0] = id;
                 for (int j = 0; j < entries.Length; j++)
                     values[j + 1] = entries[j][i];
                 ProcStatus line = Execute(conn, sql, values);
